@@ -120,7 +120,7 @@ public class BasicEnemy : MonoBehaviour
 		float intensity = .1f;
 		// Shake duration grows with damage: 20 damage gives 0.2 s, 50 damage gives 0.5 s.
 		float duration = .2f * damage / 20;
-		rules.mainCamera.StartCameraShake(intensity, duration);
+		rules.mainCamera.StartCameraShake(duration, intensity);
 
 		hp -= damage;
 		if (hp < 0)

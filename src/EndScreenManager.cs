@@ -70,9 +70,10 @@ public class EndScreenManager : MonoBehaviour
             white.GetComponent<Image>().color = new Color(0f, 0f, 0f, ( Time.deltaTime / 4f ) + white.GetComponent<Image>().color.a );
             yield return null;
         }
-        // Powerups are cleared before the first scene reloads, so the next run starts without
-        // them.
+        // Powerups are cleared before the first scene reloads, so the next run starts with only
+        // power 0, which is always unlocked.
         Data.MakeAllPowerups(false);
+        Data.EnablePowerup(0);
         SceneManager.LoadScene(Data.GetFirstScene());
         
     }

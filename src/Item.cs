@@ -12,16 +12,16 @@ public class Item : MonoBehaviour
     {
         rules = GameObject.Find("Rules").GetComponent<Rules>();
 
-        // powerup is clamped to the range 1 to powerupColors.Length, so 0 or a negative value
-        // becomes 1.
+        // powerup is clamped to the range 1 to powerupColors.Length - 1, the last colour, so 0 or a
+        // negative value becomes 1.
         if ( powerup < 1 )
         {
             powerup = 1; 
         }
 
-        if ( powerup > rules.powerupColors.Length )
+        if ( powerup > rules.powerupColors.Length - 1 )
         {
-            powerup = rules.powerupColors.Length; 
+            powerup = rules.powerupColors.Length - 1; 
         }
     }
 

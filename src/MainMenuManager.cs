@@ -104,6 +104,7 @@ public class MainMenuManager : MonoBehaviour {
 		}
 		yield return StartCoroutine(white.GetComponent<WhiteInOut>().SmoothLeftSlideIn());
 		yield return new WaitForSeconds(0.5f);
+		Data.SetTimeSinceStart();
 		SceneManager.LoadScene(sceneToLoad);
 	}
 

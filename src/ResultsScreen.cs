@@ -106,9 +106,7 @@ public class ResultsScreen : MonoBehaviour
         else
         {
             seconds =(int)(Mathf.Floor(t-(minutes*60)));
-            // Rounding can give 1000 here, for example t=65.9996 gives seconds=5 and 999.6 ms
-            // rounds to 1000, which "000" formatting prints as four digits.
-            miliseconds =  Mathf.RoundToInt((t - seconds - minutes * 60)*1000);
+            miliseconds =  (int)(Mathf.Floor((t - seconds - minutes * 60)*1000));
         }
 
         minuteString = minutes.ToString();
