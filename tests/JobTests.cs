@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -127,7 +128,8 @@ public class JobTests
 
         int jumps = Play.Log.Split("pulo").Length;
         Play.Frames(1, KeyCode.Space);
-        Play.Until(() => rb.velocity.y < 0 && Play.PlayerPosition.y < -1.6f, 60);
+        Play.Until(() => rb.velocity.y < 0 && Play.PlayerPosition.y < -1.2f, 60);
+        Assert.True(Play.PlayerPosition.y > -1.65f);
         Play.Frames(1, KeyCode.Space);
         Play.Frames(6);
         Assert.Equal(jumps + 2, Play.Log.Split("pulo").Length);
@@ -169,13 +171,23 @@ public class JobTests
         var drift = particles[^1].GetComponent<Rigidbody2D>().velocity;
         Assert.True(drift.x > 0 && drift.x == -drift.y);
 
-        int most = 0;
-        for (int i = 0; i < 480; i++, Play.Frames(1, KeyCode.Q)) most = Math.Max(most, Data.SquareCounter.GetNumber());
-        Assert.Equal(200, most);
+        // The nearest that each particle came to the player while Q was held.
+        var nearest = new Dictionary<CircularEffect, float>();
         var player = Play.PlayerPosition;
-        var powered = Host.Objects.Select(o => o.GetComponent<CircularEffect>()).Where(e => e != null && e.powerupNumber == 1).ToList();
-        Assert.NotEmpty(powered);
-        Assert.Contains(powered, e => (e.transform.position - player).magnitude < 2 && e.GetComponent<SpriteRenderer>().color.g == 0
+        int most = 0;
+        for (int i = 0; i < 480; i++)
+        {
+            Play.Frames(1, KeyCode.Q);
+            most = Math.Max(most, Data.SquareCounter.GetNumber());
+            foreach (var e in Host.Objects.Select(o => o.GetComponent<CircularEffect>()).Where(e => e != null))
+                nearest[e] = Math.Min(nearest.GetValueOrDefault(e, 99), ((Vector2)(e.transform.position - player)).magnitude);
+        }
+        Assert.Equal(200, most);
+        Assert.All(nearest.Where(n => n.Key.powerupNumber == 1), n => Assert.True(n.Value < 2));
+        Assert.Contains(nearest, n => n.Key.powerupNumber == 0 && n.Value < 2);
+        Assert.Contains(nearest, n => n.Key.powerupNumber == 0 && n.Value is > 2.2f and < 4);
+        var powered = nearest.Keys.Where(e => e && e.powerupNumber == 1).ToList();
+        Assert.Contains(powered, e => ((Vector2)(e.transform.position - player)).magnitude < 2 && e.GetComponent<SpriteRenderer>().color.g == 0
             && e.transform.GetChild(0).GetComponent<TrailRenderer>().colorGradient.alphaKeys[0].alpha == 1);
 
         Play.Frames(20);
@@ -245,6 +257,7 @@ public class JobTests
         int deaths = Data.GetDeathCount();
         var camera = Play.Find("Main Camera").transform;
         Play.Until(() => Play.Log.Contains("starting to kill player"), 400, KeyCode.RightArrow);
+        Assert.InRange(Play.PlayerPosition.x, -9, 7);
         Assert.Equal(0f, Time.timeScale);
         Play.Frames(1);
         Assert.NotEqual(new Vector3(0, 0, -10), camera.position);
