@@ -75,19 +75,14 @@ public class JobTests
     [Fact]
     public void WorldJumpUnlocksTheEarlierWorldsPowersAndLoadsThatWorld()
     {
-        Play.Menu(1);
-        Play.Frames(1, KeyCode.Alpha0);
-        Play.Frames(1, KeyCode.Alpha0, KeyCode.Alpha3);
-        Play.Until(() => Play.Scene == "Level3-0", 200);
+        Play.Jump(3);
         Assert.Equal(new[] { true, true, false, false, true }, Data.powerups);
     }
 
     [Fact]
     public void LevelStartFadesTheFlashAndHoldsThePlayerOnTheTemporaryFloorForASecond()
     {
-        Play.Menu(1);
-        Play.Frames(1, KeyCode.Alpha0, KeyCode.Alpha1);
-        Play.Until(() => Play.Scene == "Level1-0", 200);
+        Play.Jump(1);
         var start = Play.PlayerPosition;
         Play.Frames(30, KeyCode.RightArrow);
         Assert.InRange(Play.Get<Image>("branco").color.a, 0.5f, 0.9f);
@@ -161,9 +156,7 @@ public class JobTests
     [Fact]
     public void ParticlesDriftTakeTheNearPlayersPowerAndDropItAwayFromIt()
     {
-        Play.Menu(1);
-        Play.Frames(1, KeyCode.Alpha0, KeyCode.Alpha2);
-        Play.Until(() => Play.Scene == "Level2-0", 200);
+        Play.Jump(2);
         Play.Get<CircularSpawner>("SpawnerCircular").frequency = 1000;
         Play.Frames(60);
         var particles = Host.Objects.Select(o => o.GetComponent<CircularEffect>()).Where(e => e != null).ToList();
@@ -374,9 +367,7 @@ public class JobTests
     [Fact]
     public void TutorialHintFadesInAfterTwoSeconds()
     {
-        Play.Menu(1);
-        Play.Frames(1, KeyCode.Alpha0, KeyCode.Alpha1);
-        Play.Until(() => Play.Scene == "Level1-0", 200);
+        Play.Jump(1);
         var hint = Play.Get<SpriteRenderer>("tutorial");
         Play.Frames(110);
         Assert.Equal(0f, hint.color.a);

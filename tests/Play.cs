@@ -63,13 +63,19 @@ public static class Play
         Until(() => Scene == "MainScreen", 60);
     }
 
-    /// <summary>Jumps to a world from the title (hold 0, press its number) and waits until the player stands, free to move.</summary>
-    public static void World(int world, int difficulty = 1)
+    /// <summary>Jumps to a world from the title (hold 0, press its number) and stops as its first level loads.</summary>
+    public static void Jump(int world, int difficulty = 1)
     {
         Menu(difficulty);
         Frames(1, KeyCode.Alpha0);
         Frames(1, KeyCode.Alpha0, KeyCode.Alpha0 + world);
         Until(() => Scene == "Level" + world + "-0", 200);
+    }
+
+    /// <summary>Jumps to a world and waits until the player stands, free to move.</summary>
+    public static void World(int world, int difficulty = 1)
+    {
+        Jump(world, difficulty);
         Until(() => Log.Contains("\nactivated: player"), 100);
         Frames(30);
     }

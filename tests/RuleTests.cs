@@ -161,9 +161,7 @@ public class RuleTests
     [Fact]
     public void ItemPowerIsClampedToTheLastColour()
     {
-        Play.Menu(1);
-        Play.Frames(1, KeyCode.Alpha0, KeyCode.Alpha1);
-        Play.Until(() => Play.Scene == "Level1-0", 200);
+        Play.Jump(1);
         var item = Play.Get<Item>("item");
         item.powerup = 9;
         Play.Frames(2);
