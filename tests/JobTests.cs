@@ -173,14 +173,14 @@ public class JobTests
             Play.Frames(1, KeyCode.Q);
             most = Math.Max(most, Data.SquareCounter.GetNumber());
             foreach (var e in Host.Objects.Select(o => o.GetComponent<CircularEffect>()).Where(e => e != null))
-                nearest[e] = Math.Min(nearest.GetValueOrDefault(e, 99), ((Vector2)(e.transform.position - player)).magnitude);
+                nearest[e] = Math.Min(nearest.GetValueOrDefault(e, 99), Play.Distance(e.transform.position, player));
         }
         Assert.Equal(200, most);
         Assert.All(nearest.Where(n => n.Key.powerupNumber == 1), n => Assert.True(n.Value < 2));
         Assert.Contains(nearest, n => n.Key.powerupNumber == 0 && n.Value < 2);
         Assert.Contains(nearest, n => n.Key.powerupNumber == 0 && n.Value is > 2.2f and < 4);
         var powered = nearest.Keys.Where(e => e && e.powerupNumber == 1).ToList();
-        Assert.Contains(powered, e => ((Vector2)(e.transform.position - player)).magnitude < 2 && e.GetComponent<SpriteRenderer>().color.g == 0
+        Assert.Contains(powered, e => Play.Distance(e.transform.position, player) < 2 && e.GetComponent<SpriteRenderer>().color.g == 0
             && e.transform.GetChild(0).GetComponent<TrailRenderer>().colorGradient.alphaKeys[0].alpha == 1);
 
         Play.Frames(20);

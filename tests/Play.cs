@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,10 +14,15 @@ public static class Play
     static Play()
     {
         Scenes.Register();
+        Host.Loaded += name => Scene = name;
         Console.SetOut(log);
     }
 
-    public static string Scene => SceneManager.GetActiveScene().name;
+    /// <summary>The scene loaded last.</summary>
+    public static string Scene { get; private set; }
+
+    /// <summary>The distance between two points on screen, depth left out.</summary>
+    public static float Distance(Vector3 a, Vector3 b) => MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
 
     /// <summary>What Debug.Log printed since the last Launch.</summary>
     public static string Log => log.ToString().Substring(logStart);

@@ -122,7 +122,7 @@ public class RuleTests
         camera.StartCameraShake(0.5f, 0.2f);
         Play.Frames(29);
         Assert.NotEqual(home, camera.transform.position);
-        Assert.InRange((camera.transform.position - home).magnitude, 0, 0.15f);
+        Assert.InRange(Play.Distance(camera.transform.position, home), 0, 0.15f);
         Play.Frames(4);
         Assert.Equal(home, camera.transform.position);
 
@@ -136,7 +136,7 @@ public class RuleTests
         Play.Get<BasicEnemy>("bola").DamageProcess(50, 1);
         Play.Frames(27);
         Assert.NotEqual(home, camera.transform.position);
-        Assert.InRange((camera.transform.position - home).magnitude, 0, 0.075f);
+        Assert.InRange(Play.Distance(camera.transform.position, home), 0, 0.075f);
     }
 
     [Fact]

@@ -98,7 +98,6 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        public string name;
         public int buildIndex;
     }
 
@@ -112,6 +111,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() =>
-            new Scene { name = Host.activeScene, buildIndex = new System.Collections.Generic.List<string>(Host.Scenes.Keys).IndexOf(Host.activeScene) };
+            new Scene { buildIndex = new System.Collections.Generic.List<string>(Host.Scenes.Keys).IndexOf(Host.activeScene) };
     }
 }

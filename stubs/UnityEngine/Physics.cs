@@ -55,7 +55,7 @@ namespace UnityEngine
 
     public struct RaycastHit2D
     {
-        public Collider2D collider;
+        internal Collider2D collider;
         public Vector2 point;
         public Vector2 normal;
 
