@@ -10,9 +10,8 @@ namespace UnityEngine
 
     public class Object
     {
-        [NonSerialized] internal bool destroyed;
-        [NonSerialized] internal bool pendingDestroy;
-        [NonSerialized] private string objectName;
+        internal bool destroyed, pendingDestroy;
+        private string objectName;
 
         public virtual string name { get => objectName; set => objectName = value; }
 
@@ -62,7 +61,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool inScene;
-        private string objectTag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
 
@@ -76,9 +74,9 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public int layer { get; set; }
-        public string tag { get => objectTag; set => objectTag = value; }
+        public string tag { get; set; } = "Untagged";
 
-        public bool CompareTag(string t) => objectTag == t;
+        public bool CompareTag(string t) => tag == t;
 
         public T GetComponent<T>() where T : Component
         {
@@ -143,18 +141,16 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        [NonSerialized] private GameObject owner;
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
-        public GameObject gameObject { get => owner; internal set => owner = value; }
-        public Transform transform => owner.transform;
-        public override string name { get => owner.name; set => owner.name = value; }
-        public string tag { get => owner.tag; set => owner.tag = value; }
+        public bool CompareTag(string t) => gameObject.CompareTag(t);
 
-        public bool CompareTag(string t) => owner.CompareTag(t);
+        public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 
-        public T GetComponent<T>() where T : Component => owner.GetComponent<T>();
-
-        public T GetComponentInParent<T>() where T : Component => owner.GetComponentInParent<T>();
+        public T GetComponentInParent<T>() where T : Component => gameObject.GetComponentInParent<T>();
 
         internal virtual void OnAdded() { }
     }
@@ -176,8 +172,8 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        [NonSerialized] internal Transform parentTransform;
-        [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
+        internal Transform parentTransform;
+        internal readonly List<Transform> children = new List<Transform>();
         private Vector3 rotation;
 
         public Vector3 localPosition { get; set; }
