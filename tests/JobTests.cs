@@ -100,7 +100,7 @@ public class JobTests
     {
         Play.World(1);
         var rb = Play.Get<Rigidbody2D>("player");
-        var speeds = new System.Collections.Generic.List<float>();
+        var speeds = new List<float>();
         for (int i = 0; i < 8; i++)
         {
             Play.Frames(1, KeyCode.RightArrow);
@@ -114,7 +114,7 @@ public class JobTests
         float Peak(int held)
         {
             float ground = Play.PlayerPosition.y, top = ground;
-            for (int i = 0; i < 90; i++, Play.Frames(1, i < held ? new[] { KeyCode.Space } : new KeyCode[0]))
+            for (int i = 0; i < 90; i++, Play.Frames(1, i < held ? new[] { KeyCode.Space } : Array.Empty<KeyCode>()))
                 top = Math.Max(top, Play.PlayerPosition.y);
             return top - ground;
         }
