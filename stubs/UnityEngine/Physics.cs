@@ -102,13 +102,12 @@ namespace UnityEngine
 
             var colliders = Colliders();
             var bodies = colliders.ConvertAll(c => c.body);
-            foreach (var solid in colliders)
-            {
-                var rb = solid.body;
-                if (solid.isTrigger || rb is null) continue;
-                foreach (var wall in colliders)
-                    if (!wall.isTrigger && wall.body is null) PushOut(solid, rb, wall.bounds);
-            }
+            var walls = new List<Bounds>();
+            for (int i = 0; i < colliders.Count; i++)
+                if (!colliders[i].isTrigger && bodies[i] is null) walls.Add(colliders[i].bounds);
+            for (int i = 0; i < colliders.Count; i++)
+                if (!colliders[i].isTrigger && bodies[i] is not null)
+                    foreach (var wall in walls) PushOut(colliders[i], bodies[i], wall);
 
             var bounds = colliders.ConvertAll(c => c.bounds);
             var now = new HashSet<(Collider2D, Collider2D)>();
