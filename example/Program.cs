@@ -42,10 +42,10 @@ public static class Program
             if (group != null) Console.WriteLine(go.name + " alpha " + group.alpha.ToString("0.00"));
             var sprite = go.GetComponent<SpriteRenderer>();
             if (sprite != null && sprite.enabled)
-                Console.WriteLine(go.name + " " + go.transform.position + " " + sprite.sprite?.name + " " + sprite.color);
+                Console.WriteLine(go.name + " " + go.transform.position + " scale " + go.transform.localScale + " " + sprite.sprite?.name + " " + sprite.color);
             var image = go.GetComponent<Image>();
             if (image != null && image.enabled)
-                Console.WriteLine(go.name + " " + go.transform.position + " " + image.sprite?.name + " " + image.color);
+                Console.WriteLine(go.name + " " + go.transform.position + " scale " + go.transform.localScale + " " + image.sprite?.name + " " + image.color);
         }
     }
 }

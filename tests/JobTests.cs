@@ -14,6 +14,7 @@ public class JobTests
     public void DifficultyMenuMovesThePulsingHighlightAndStartsTheChosenRun()
     {
         Play.Launch("DiffSettingScreen");
+        Assert.Equal(1f, Play.Get<CanvasGroup>("Canvas").alpha);
         Play.Frames(1, KeyCode.UpArrow);
         Play.Frames(10);
         Assert.True(Scale("Easy") > 3);
@@ -327,6 +328,7 @@ public class JobTests
         Assert.Equal(time, int.Parse(shown[0]) * 60 + float.Parse(shown[1], System.Globalization.CultureInfo.InvariantCulture), 0.002f);
         Assert.Equal(Data.GetDeathCount().ToString(), Shown("Deaths"));
         Assert.Equal("easy", Play.Get<Image>("DifficultyText").sprite.name);
+        Assert.Equal(1f, Play.Get<CanvasGroup>("Canvas").alpha);
 
         var prompt = Play.Get<Image>("PressSpaceToContinue");
         Play.Until(() => prompt.enabled, 40);
