@@ -41,11 +41,12 @@ public static class Program
             var group = go.GetComponent<CanvasGroup>();
             if (group != null) Console.WriteLine(go.name + " alpha " + group.alpha.ToString("0.00"));
             var sprite = go.GetComponent<SpriteRenderer>();
-            if (sprite != null && sprite.enabled)
-                Console.WriteLine(go.name + " " + go.transform.position + " scale " + go.transform.localScale + " " + sprite.sprite?.name + " " + sprite.color);
+            if (sprite != null && sprite.enabled) ShowLine(go, sprite.sprite, sprite.color);
             var image = go.GetComponent<Image>();
-            if (image != null && image.enabled)
-                Console.WriteLine(go.name + " " + go.transform.position + " scale " + go.transform.localScale + " " + image.sprite?.name + " " + image.color);
+            if (image != null && image.enabled) ShowLine(go, image.sprite, image.color);
         }
     }
+
+    private static void ShowLine(GameObject go, Sprite sprite, Color color) =>
+        Console.WriteLine(go.name + " " + go.transform.position + " scale " + go.transform.localScale + " " + sprite?.name + " " + color);
 }

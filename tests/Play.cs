@@ -15,7 +15,6 @@ public static class Play
     {
         Scenes.Register();
         Host.Loaded += name => Scene = name;
-        Console.SetOut(log);
     }
 
     /// <summary>The scene loaded last.</summary>

@@ -91,7 +91,7 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (var go in Host.objects.ToArray())
+            foreach (var go in Host.objects)
             {
                 var rb = go.GetComponent<Rigidbody2D>();
                 if (rb is null) continue;
