@@ -24,6 +24,7 @@ public class CircularEffect : MonoBehaviour
     private GameObject player;
     private GameObject spawner;
     private Rigidbody2D rb;
+    private bool deleted;
 
 
     void Start()
@@ -91,6 +92,11 @@ public class CircularEffect : MonoBehaviour
 
     private void DeleteThis()
     {
+        // Destroy takes effect at the end of the frame, so later calls in the same frame are
+        // skipped to remove the particle from the count once.
+        if (deleted)
+            return;
+        deleted = true;
         Data.SquareCounter.Remove();
         Destroy(gameObject);
     }

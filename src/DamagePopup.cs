@@ -109,7 +109,7 @@ public class DamagePopup : MonoBehaviour
         this.transform.localPosition = new Vector3(xPos, yPos, zPos);
 
         // defines animation duration
-        timer = defaultTimerValue * (roundedValue / 200);
+        timer = defaultTimerValue * (roundedValue / 200f);
         if (timer < (defaultTimerValue * 0.5f))
         {
             timer = (defaultTimerValue * 0.5f);

@@ -206,7 +206,7 @@ public class FlyingEnemy : MonoBehaviour
         Destroy(GetComponent<CircleCollider2D>());
         Destroy(GetComponent<Rigidbody2D>());
         Destroy(this.gameObject.transform.Find("damage area").GetComponent<DamageArea>());
-        Destroy(GetComponent<BasicEnemy>());
+        Destroy(GetComponent<FlyingEnemy>());
     }
 
     public Vector2 GetVelocity()

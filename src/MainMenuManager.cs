@@ -45,7 +45,7 @@ public class MainMenuManager : MonoBehaviour {
 			}
 		}
 		
-		if(Input.GetKey(KeyCode.Alpha0)) {
+		if(Input.GetKey(KeyCode.Alpha0) && !pressedStart) {
 			// Holding 0 and pressing a world number unlocks the powers up to that world and jumps
 			// straight to it.
 			for(int i = 1; i <= Data.GetNumberOfWorlds(); i++) {

@@ -81,7 +81,7 @@ public class Rules : MonoBehaviour
         }
 
         // lógica do botão de pausar
-        if (Input.GetKeyDown(KeyCode.P))
+        if (Input.GetKeyDown(KeyCode.P) && isPlayerAlive)
         {
             if (!isPaused)
             {

@@ -33,7 +33,7 @@ public class WhiteInOut : MonoBehaviour {
 		
 	}
 
-	public IEnumerator SmoothLeftSlide(Vector2 slideStartPos, Vector2 slideEndPos) {
+	public IEnumerator SmoothLeftSlide(Vector2 slideStartPos, Vector2 slideEndPos, AnimationCurve sideFadeCurve) {
 		float elapsedTime = 0f;
 		float desiredDuration = 0.5f;
 		SetAlpha(1f);
@@ -47,7 +47,7 @@ public class WhiteInOut : MonoBehaviour {
 			float percentageComplete = elapsedTime / desiredDuration;
 			// The curve maps progress 0..1 to position; one that never reaches 1 keeps the loop
 			// running.
-			SetAnchPos(Vector3.Lerp(slideStartPos, slideEndPos, sideFadeInCurve.Evaluate(percentageComplete)));
+			SetAnchPos(Vector3.Lerp(slideStartPos, slideEndPos, sideFadeCurve.Evaluate(percentageComplete)));
 			yield return null;
 		}
 		
@@ -56,11 +56,11 @@ public class WhiteInOut : MonoBehaviour {
 	}
 
 	public IEnumerator SmoothLeftSlideIn() {
-		yield return StartCoroutine(SmoothLeftSlide(slideInStartPos, slideInEndPos));
+		yield return StartCoroutine(SmoothLeftSlide(slideInStartPos, slideInEndPos, sideFadeInCurve));
 	}
 
 	public IEnumerator SmoothLeftSlideOut() {
-		yield return StartCoroutine(SmoothLeftSlide(slideOutStartPos, slideOutEndPos));
+		yield return StartCoroutine(SmoothLeftSlide(slideOutStartPos, slideOutEndPos, sideFadeOutCurve));
 	}
 
 	public IEnumerator FlashIn() {
