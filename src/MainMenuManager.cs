@@ -9,9 +9,9 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class MainMenuManager : MonoBehaviour {
 
-	private bool pse;
-	private float pseDuration;
-	private float pseTimer;
+	private bool pressStartEffect;
+	private float pressStartEffectDuration;
+	private float pressStartEffectTimer;
 	private GameObject pressStart;
 	private bool isPressStartActive;
 	private bool pressedStart;
@@ -26,10 +26,10 @@ public class MainMenuManager : MonoBehaviour {
 	}
 
 	private void Start() {
-		SetPseVariables();
+		SetPressStartEffectVariables();
 		SetWhiteVariables();
 		StartCoroutine(FadeIn());
-		StartCoroutine(Pse());
+		StartCoroutine(PressStartEffect());
 		isPressStartActive = false;
 		sceneToLoad = Data.GetNextScene();
 		
@@ -64,10 +64,10 @@ public class MainMenuManager : MonoBehaviour {
 		
 	}
 
-	private void SetPseVariables() {
-		pse = false;
-		pseDuration = 1f;
-		pseTimer = pseDuration;
+	private void SetPressStartEffectVariables() {
+		pressStartEffect = false;
+		pressStartEffectDuration = 1f;
+		pressStartEffectTimer = pressStartEffectDuration;
 		pressStart = GameObject.Find("PressStart");
 		pressStart.GetComponent<Image>().enabled = false;
 		pressedStart = false;
@@ -87,7 +87,7 @@ public class MainMenuManager : MonoBehaviour {
 		}
 		StartCoroutine(white.GetComponent<WhiteInOut>().FlashIn());
 		yield return new WaitForSeconds(0.5f);
-		pse = true;
+		pressStartEffect = true;
 		yield return null;
 		yield return StartCoroutine(white.GetComponent<WhiteInOut>().FlashOut());
 		isPressStartActive = true;
@@ -96,7 +96,7 @@ public class MainMenuManager : MonoBehaviour {
 	private IEnumerator PressedStart() {
 		// Shortening the blink period makes the prompt flicker faster during the one-second wait
 		// before the slide.
-		pseTimer = pseDuration = 0.2f;
+		pressStartEffectTimer = pressStartEffectDuration = 0.2f;
 		pressedStart = true;
 		while(pressedStartTimer > 0f) {
 			pressedStartTimer -= Time.deltaTime;
@@ -109,15 +109,15 @@ public class MainMenuManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Blinks the prompt every pseDuration seconds once pse is set; the timer keeps counting before
-	/// that.
+	/// Blinks the prompt every pressStartEffectDuration seconds once pressStartEffect is set; the
+	/// timer keeps counting before that.
 	/// </summary>
-	private IEnumerator Pse() {
+	private IEnumerator PressStartEffect() {
 		while(true) {
-			pseTimer += Time.deltaTime;
-			if(pse && pseTimer >= pseDuration) {
+			pressStartEffectTimer += Time.deltaTime;
+			if(pressStartEffect && pressStartEffectTimer >= pressStartEffectDuration) {
 				pressStart.GetComponent<Image>().enabled = !pressStart.GetComponent<Image>().enabled;
-				pseTimer = 0f;
+				pressStartEffectTimer = 0f;
 			}
 			// The coroutine never ends, so it stops only when the scene is unloaded.
 			yield return new WaitForFixedUpdate();
