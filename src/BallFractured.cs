@@ -29,15 +29,15 @@ public class BallFractured : MonoBehaviour
         // Every direct child is taken as a fragment and must carry both a Rigidbody2D and a
         // SpriteRenderer.
         foreach (Transform child in transform) {
-            float aux;
+            float forceX;
             float maxSpeed = 1000;
 
             //gera duas variaveis aleatorias que são aplicadas a um cubo filho como uma forca em seu rigidbody
-            aux = (Random.value - 0.5f) * maxSpeed;
+            forceX = (Random.value - 0.5f) * maxSpeed;
             // Each axis gets a force in [-500, 500), so fragments fly in any direction with varied
             // strength.
-            float aux2 = (Random.value - 0.5f) * maxSpeed;
-            child.gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(aux, aux2));
+            float forceY = (Random.value - 0.5f) * maxSpeed;
+            child.gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(forceX, forceY));
 
             //aplica a cor aos fragmentos
             child.gameObject.GetComponent<SpriteRenderer>().color = color;
@@ -54,7 +54,7 @@ public class BallFractured : MonoBehaviour
         // threshold.
         while(!notchanged)
         {
-            bool suck = false;
+            bool stillFading = false;
             foreach(Transform child in transform)
             {
                 Color color = child.gameObject.GetComponent<SpriteRenderer>().color;
@@ -63,7 +63,7 @@ public class BallFractured : MonoBehaviour
                     // At fadeSpeed 0.8 a fragment goes from alpha 1 to about 0.01 in roughly 1.24
                     // seconds, independent of frame rate.
                     child.gameObject.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, color.a - Time.deltaTime * fadeSpeed);
-                    suck = true;
+                    stillFading = true;
                 }
                 else if (color.a != 0)
                 {
@@ -73,7 +73,7 @@ public class BallFractured : MonoBehaviour
                 }
             }
 
-            if(!suck)
+            if(!stillFading)
                 notchanged = true;
             
 

@@ -5,12 +5,12 @@ public class CricularEffectTrail : MonoBehaviour
 
     private TrailRenderer trail;
     private int powerupNumber;
-    Color[] cetC; // circularEffecTrailColor
+    Color[] trailColors;
 
     // Start is called before the first frame update
     void Start()
     {
-        cetC = new Color[] {new Color( 1f,  1f,  1f), new Color( 1f,  0f,  0f), new Color( 1f,  1f,  0f), 
+        trailColors = new Color[] {new Color( 1f,  1f,  1f), new Color( 1f,  0f,  0f), new Color( 1f,  1f,  0f), 
                             new Color( 0f,  1f,  0f), new Color( 0f,  1f,  1f),};
         trail = GetComponent<TrailRenderer>();
         powerupNumber = 0;
@@ -25,7 +25,7 @@ public class CricularEffectTrail : MonoBehaviour
     void UpdateColor(){
         powerupNumber = GetComponentInParent<CircularEffect>().powerupNumber;
         // powerupNumber must be 0 to 4; anything else throws IndexOutOfRangeException.
-        var colour = cetC[powerupNumber];
+        var colour = trailColors[powerupNumber];
         float opacityBase;
         // Power-up 0 keeps the trail fully transparent, so it is hidden.
         if (powerupNumber == 0){

@@ -38,13 +38,13 @@ public class CubeFractured : MonoBehaviour
 	{
 		foreach (Transform child in transform)
 		{
-			float aux;
+			float velocityX;
 			float maxSpeed = 10;
 
-			aux = (Random.value - .5f) * maxSpeed;
-			float aux2 = (Random.value - .5f) * maxSpeed;
+			velocityX = (Random.value - .5f) * maxSpeed;
+			float velocityY = (Random.value - .5f) * maxSpeed;
 			// Sets velocity directly, each axis in [-5, 5).
-			child.gameObject.GetComponent<Rigidbody2D>().velocity = new Vector2(aux, aux2);
+			child.gameObject.GetComponent<Rigidbody2D>().velocity = new Vector2(velocityX, velocityY);
 		}
 	}
 

@@ -52,13 +52,13 @@ public class Data : MonoBehaviour
     {
         public static string FormattedTimeElapsed()
         {
-            float y = Time.realtimeSinceStartup;
-            int h = (int)Mathf.Floor(y / 60 / 60);
+            float time = Time.realtimeSinceStartup;
+            int h = (int)Mathf.Floor(time / 60 / 60);
             // Minutes and seconds are totals and are wrapped with % 60 in the result; ms is
             // actually hundredths of a second.
-            int m = (int)Mathf.Floor(y / 60);
-            int s = (int)Mathf.Floor(y);
-            float ms = Mathf.Round((y - s) * 100);
+            int m = (int)Mathf.Floor(time / 60);
+            int s = (int)Mathf.Floor(time);
+            float ms = Mathf.Round((time - s) * 100);
 
             return h + ":" + (m % 60) + ":" + (s % 60) + ":" + ms;
         }

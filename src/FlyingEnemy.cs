@@ -78,33 +78,30 @@ public class FlyingEnemy : MonoBehaviour
         // These are two thin boxes placed 0.02 below the bottom-left and bottom-right edges of the
         // collider. With a cast distance of 0 they work as overlap tests against the platform
         // layer.
-        RaycastHit2D rg =
+        bool isLeftGrounded =
               BoxCast(circCol.bounds.center + new Vector3(-circCol.bounds.extents.x, -(circCol.bounds.extents.y + 0.02f)), // origen
               new Vector2(0.01f, circCol.radius / 5f), 90, Vector2.down, 0f, rules.layerMaskPlatform);
         
-        RaycastHit2D ld =
+        bool isRightGrounded =
               BoxCast(circCol.bounds.center + new Vector3(circCol.bounds.extents.x, -(circCol.bounds.extents.y + 0.02f)), // origen
               new Vector2(0.01f, circCol.radius / 5f), 90, Vector2.down, 0f, rules.layerMaskPlatform);
-
-        bool isLeftGrounded = rg;
-        bool isRightGrounded = ld;
 
         // Only at a ledge, where exactly one side has ground, is the direction forced away from
         // the empty side. When both sides are grounded or both are in the air, speed is left
         // alone.
         if (isLeftGrounded ^ isRightGrounded  && !defeated)
         {
-            float a = this.speed;
+            float newSpeed = this.speed;
             if (!isLeftGrounded)
             {
-                a = Mathf.Abs(this.speed);
+                newSpeed = Mathf.Abs(this.speed);
             }
             else if (!isRightGrounded)
             {
-                a = -1 * Mathf.Abs(this.speed);
+                newSpeed = -1 * Mathf.Abs(this.speed);
 
             }
-            if (a != this.speed)
+            if (newSpeed != this.speed)
             {
                 InvertSpeed();
             }
@@ -151,13 +148,13 @@ public class FlyingEnemy : MonoBehaviour
         }
 
         Color color = new Color(1, 1, 1);
-        float deltaSpeed = Mathf.Abs(this.speed);
+        float newSpeed = Mathf.Abs(this.speed);
         if (powerup == 1)
         {
             color = new Color(1, hp / totalhp, hp / totalhp);
             // Red raises speed as hp falls, and replaces the old value instead of scaling it. At
             // half hp the speed is 0.5 * 3 + 1 = 2.5, and at 0 hp it is 4.
-            deltaSpeed = (1f - (hp / totalhp)) * redSpeedFactor + 1f;
+            newSpeed = (1f - (hp / totalhp)) * redSpeedFactor + 1f;
         }
         else
         if (powerup == 2)
@@ -178,11 +175,11 @@ public class FlyingEnemy : MonoBehaviour
             color = new Color(hp / totalhp, 1, 1);
             // Blue slows the enemy as hp falls. At half hp the speed is 1 - 0.5 * 0.8 = 0.6, and
             // at 0 hp it is 0.2.
-            deltaSpeed = 1f - (1f - hp/totalhp) * blueSlowFactor;
+            newSpeed = 1f - (1f - hp/totalhp) * blueSlowFactor;
          }
 
         this.GetComponent<SpriteRenderer>().color = color;
-        this.speed = Mathf.Sign(this.speed) * deltaSpeed;
+        this.speed = Mathf.Sign(this.speed) * newSpeed;
 
         lastDamagedBy = powerup;
 

@@ -286,26 +286,26 @@ public class Player : MonoBehaviour {
 				progress = 1f;
 			}
 			
-			Color a = new Color(
+			Color tailColor = new Color(
 				startColor2.r + redDistance2 * progress,
 				startColor2.g + greenDistance2 * progress,
 				startColor2.b + blueDistance2 * progress);
-			Color p;
+			Color headColor;
 			// Power 0 keeps the head colour of its own gradient; other powers tint the whole trail
 			// and sprite with their end colour.
 			if(index != 0) {
-				p = a;
+				headColor = tailColor;
 			} else {
-				p = new Color(
+				headColor = new Color(
 					startColor1.r + redDistance1 * progress,
 					startColor1.g + greenDistance1 * progress,
 					startColor1.b + blueDistance1 * progress);
 			}
-			GetComponent<SpriteRenderer>().color = p;
+			GetComponent<SpriteRenderer>().color = headColor;
 			
 			GradientColorKey[] colkey = {
-				new GradientColorKey(p, 0f), new GradientColorKey(p, 0.162f),
-				new GradientColorKey(a, 0.776f), new GradientColorKey(a, 1f) };
+				new GradientColorKey(headColor, 0f), new GradientColorKey(headColor, 0.162f),
+				new GradientColorKey(tailColor, 0.776f), new GradientColorKey(tailColor, 1f) };
 			GradientAlphaKey[] alphkey = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 0.162f),
 				new GradientAlphaKey(1f, 0.776f), new GradientAlphaKey(0f, 1f) };
 			Gradient gradient = new Gradient(){ alphaKeys = alphkey, colorKeys = colkey };
@@ -425,9 +425,9 @@ public class Player : MonoBehaviour {
 	/// </summary>
 	public GameObject Die() {
 		Deactivate();
-		GameObject a = Instantiate(cuboFractured, transform.position, Quaternion.identity);
+		GameObject fragments = Instantiate(cuboFractured, transform.position, Quaternion.identity);
 		Destroy(gameObject);
-		return a;
+		return fragments;
 	}
 	
 

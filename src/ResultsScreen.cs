@@ -65,17 +65,17 @@ public class ResultsScreen : MonoBehaviour
     private void SetDeaths()
     {
         int deathCount = Data.GetDeathCount();
-        string ds = deathCount.ToString();
-        List<int> dints = new List<int>();
-        for (int i=0; i<ds.Length; i++)
+        string deathString = deathCount.ToString();
+        List<int> deathDigits = new List<int>();
+        for (int i=0; i<deathString.Length; i++)
         {
-            dints.Add((int)char.GetNumericValue(ds[i]));
+            deathDigits.Add((int)char.GetNumericValue(deathString[i]));
         }
-        for (int i=0; i<ds.Length; i++)
+        for (int i=0; i<deathString.Length; i++)
         {
             // Each digit of the death count fills one child image, so the Deaths object needs as
             // many children as the count has digits.
-            deathsObject.transform.GetChild(i).GetComponent<Image>().sprite = this.numbers[dints[i]];
+            deathsObject.transform.GetChild(i).GetComponent<Image>().sprite = this.numbers[deathDigits[i]];
         }
     }
 
