@@ -73,8 +73,8 @@ public class BasicEnemy : MonoBehaviour
 	{
 		// Thin probes just below each side of the circle with zero cast distance, so only overlap
 		// right under the edge counts as ground.
-		bool leftGround = (bool)BoxCast(circCol.bounds.center + new Vector3(-circCol.bounds.extents.x, -(circCol.bounds.extents.y + .02f)), new Vector2(.01f, circCol.radius / 5), 90f, Vector2.down, 0f, rules.layerMaskPlatform);
-		bool rightGround = (bool)BoxCast(circCol.bounds.center + new Vector3(circCol.bounds.extents.x, -(circCol.bounds.extents.y + .02f)), new Vector2(.01f, circCol.radius / 5), 90f, Vector2.down, 0f, rules.layerMaskPlatform);
+		bool leftGround = BoxCast(circCol.bounds.center + new Vector3(-circCol.bounds.extents.x, -(circCol.bounds.extents.y + .02f)), new Vector2(.01f, circCol.radius / 5), 90f, Vector2.down, 0f, rules.layerMaskPlatform);
+		bool rightGround = BoxCast(circCol.bounds.center + new Vector3(circCol.bounds.extents.x, -(circCol.bounds.extents.y + .02f)), new Vector2(.01f, circCol.radius / 5), 90f, Vector2.down, 0f, rules.layerMaskPlatform);
 
 		//faz a inversao ao chegar na borda da plataforma
 		if ((leftGround ^ rightGround) && !defeated) //xor

@@ -103,7 +103,6 @@ public class CircularEffect : MonoBehaviour
 
     private bool ChangePowerupNumber(int index)
     {
-        bool exception = false;
         // The same index or an out-of-range index leaves the state unchanged. Only powerup 1 gets
         // the "Attack" tag.
         if (index != powerupNumber && index < Data.powerups.Length && index >= 0)
@@ -121,7 +120,7 @@ public class CircularEffect : MonoBehaviour
 
         }
 
-        return exception;
+        return false;
     }
 
     private void PowerupEffect()

@@ -33,7 +33,7 @@ public class CreditsGenerator : MonoBehaviour
             int width = tempGO.GetComponent<Image>().sprite.texture.width;
             int height = tempGO.GetComponent<Image>().sprite.texture.height;
 
-            tempGO.GetComponent<Image>().rectTransform.sizeDelta = new Vector2((float)width, (float)height);
+            tempGO.GetComponent<Image>().rectTransform.sizeDelta = new Vector2(width, height);
 
             tempGO.name = "CreditsElement" + i;
             

@@ -85,7 +85,6 @@ public class DiffSelection : MonoBehaviour
     }
     void GenerateSceneListNaMao(int d) //gera uma lista de scenes na mao, ps: ta otimizado que Data calcula o número de mundos
     {
-        int maxd = Data.GetMaxDifficulty();
         List<string> tmp = new List<string>();
         // Order matters: Data walks the list by index and finds worlds by the "LevelN-0" names, so
         // each world must start at -0.

@@ -116,7 +116,6 @@ public class DiffSelection2 : MonoBehaviour
     /// </summary>
     void GenerateSceneListNaMao(int d)
     {
-        int max = Data.GetMaxDifficulty();
         List<string> listNaMao = new List<string>();
         listNaMao.Add("MainScreen");
         listNaMao.Add("Level1-0");

@@ -208,33 +208,27 @@ public class Player : MonoBehaviour {
 	//*** START OF CHANGING-COLOR SECTION ***//
 	private bool ChangePowerupInList(string command, int powerupNumber) {
 		bool changesmade = false;
-		// This is the same list object, so the edits apply directly to activePowerupList.
-		List<int> pwrl = activePowerupList;
-		if(command == "remove" && pwrl.Contains(powerupNumber)) {
+		if(command == "remove" && activePowerupList.Contains(powerupNumber)) {
 			int j = 0;
 			// Only the first matching entry is removed; inserting never adds a duplicate.
-			while(j < pwrl.Count && !changesmade) {
-				if(pwrl[j] == powerupNumber) {
-					pwrl.RemoveAt(j);
+			while(j < activePowerupList.Count && !changesmade) {
+				if(activePowerupList[j] == powerupNumber) {
+					activePowerupList.RemoveAt(j);
 					changesmade = true;
 				} else {
 					j++;
 				}
 			}
-		} else if(command == "insert" && !pwrl.Contains(powerupNumber)) {
-			pwrl.Add(powerupNumber);
+		} else if(command == "insert" && !activePowerupList.Contains(powerupNumber)) {
+			activePowerupList.Add(powerupNumber);
 			changesmade = true;
 		}
 		
 		if(changesmade) {
-			activePowerupList = pwrl;
-			
 			//debug
 			string debugString = "";
-			int i = 0;
-			foreach(int a in activePowerupList) {
-				debugString += activePowerupList[i] + " | ";
-				i++;
+			foreach(int powerup in activePowerupList) {
+				debugString += powerup + " | ";
 			}
 			Debug.Log("list: {" + debugString + "}");
 		}
@@ -327,7 +321,7 @@ public class Player : MonoBehaviour {
 		// A thin box just below the collider, turned 90 degrees, tests for platform layer contact
 		// without touching the player's own collider.
 		bool previousGrounded = grounded;
-		grounded = (bool)BoxCast(boxCollider.bounds.center + new Vector3(0, -(boxCollider.bounds.extents.y + 0.02f)), 
+		grounded = BoxCast(boxCollider.bounds.center + new Vector3(0, -(boxCollider.bounds.extents.y + 0.02f)), 
 			new Vector2(0.01f, boxCollider.size.x + 0.005f), 90f, Vector2.down, 0f, rules.layerMaskPlatform);
 		
 		if(grounded != previousGrounded) {

@@ -145,13 +145,6 @@ public class ResultsScreen : MonoBehaviour
             }
             timeArray.Add(spriteIndex);
         }
-
-        string log;
-        log = "timearray: ";
-        for (int i=0; i<timeArray.Count;i++)
-        {
-            log += timeArray[i].ToString();
-        }
         return timeArray;
     }
 

@@ -121,7 +121,7 @@ public class Rules : MonoBehaviour
         // during one death.
         if (CheckPlayerAlive() == true)
         {
-            Debug.Log(("starting to kill player"));
+            Debug.Log("starting to kill player");
             StartCoroutine(KillPlayer());
         }
         else
